@@ -84,6 +84,7 @@ public class Collectible : MonoBehaviour
 	{
 		isAlive = false;
 		DisablePhysics();
+		StartCoroutine(MoveThrough(unit));
 	}
 
 	public void EnablePhysics()

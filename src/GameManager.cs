@@ -35,7 +35,7 @@ public class GameManager : MonoBehaviour
     private bool revive;
     public ControllerType SelectedControllerType
     {
-        get { return (ControllerType)System.Enum.Parse(typeof(ControllerType), PlayerPrefs.GetString("SelectedControllerType", ControllerType.Static.ToString())); }
+        get { return (ControllerType)System.Enum.Parse(typeof(ControllerType), PlayerPrefs.GetString("SelectedControllerType", ControllerType.STATIC.ToString())); }
         set { PlayerPrefs.SetString("SelectedControllerType", value.ToString()); }
     }
     public PlayerUnit PlayerUnit

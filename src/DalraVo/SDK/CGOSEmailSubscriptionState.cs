@@ -1,0 +1,9 @@
+namespace DalraVo.SDK
+{
+    public class CGOSEmailSubscriptionState
+    {
+        public string emailUserId;
+        public string emailAddress;
+        public bool subscribed;
+    }
+}

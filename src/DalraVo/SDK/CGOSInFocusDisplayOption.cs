@@ -1,0 +1,9 @@
+namespace DalraVo.SDK
+{
+    public enum CGOSInFocusDisplayOption
+    {
+        None,
+        InAppAlert,
+        Notification
+    }
+}

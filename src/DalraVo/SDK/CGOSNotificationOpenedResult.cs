@@ -1,0 +1,8 @@
+namespace DalraVo.SDK
+{
+    public class CGOSNotificationOpenedResult
+    {
+        public CGOSNotificationAction action;
+        public CGOSNotification notification;
+    }
+}

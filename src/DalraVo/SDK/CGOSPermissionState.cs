@@ -1,0 +1,8 @@
+namespace DalraVo.SDK
+{
+    public class CGOSPermissionState
+    {
+        public bool hasPrompted;
+        public CGOSNotificationPermission status;
+    }
+}

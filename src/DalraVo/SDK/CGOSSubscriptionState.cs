@@ -1,0 +1,10 @@
+namespace DalraVo.SDK
+{
+    public class CGOSSubscriptionState
+    {
+        public bool userSubscriptionSetting;
+        public string userId;
+        public string pushToken;
+        public bool subscribed;
+    }
+}

@@ -1,0 +1,13 @@
+namespace DalraVo.TransportLayer
+{
+    public enum AdPosition
+    {
+        TopLeft,
+        TopCenter,
+        TopRight,
+        Centered,
+        BottomLeft,
+        BottomCenter,
+        BottomRight
+    }
+}

@@ -1,0 +1,10 @@
+namespace DalraVo.TransportLayer
+{
+    public enum AdResult
+    {
+        NONE,
+        CLOSE,
+        REWARD,
+        ERROR
+    }
+}

@@ -1,0 +1,9 @@
+namespace DalraVo.TransportLayer
+{
+    public enum AnalyticPlatform
+    {
+        GameAnalytics,
+        Firebase,
+        Facebook
+    }
+}

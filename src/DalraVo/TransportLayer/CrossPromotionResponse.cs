@@ -1,0 +1,10 @@
+namespace DalraVo.TransportLayer
+{
+    using System;
+
+    [Serializable]
+    public class CrossPromotionResponse
+    {
+        public string status;
+    }
+}

@@ -1,0 +1,7 @@
+namespace DalraVo.TransportLayer
+{
+    public interface INativeStore
+    {
+        void OpenStore(string url);
+    }
+}

@@ -1,0 +1,7 @@
+namespace DalraVo.TransportLayer
+{
+    public interface IRatingSystem
+    {
+        void Rate();
+    }
+}

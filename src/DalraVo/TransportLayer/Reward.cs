@@ -1,0 +1,12 @@
+namespace DalraVo.TransportLayer
+{
+    using System;
+
+    [Serializable]
+    public class Reward
+    {
+        public string Label;
+
+        public int Amount;
+    }
+}

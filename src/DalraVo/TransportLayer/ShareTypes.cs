@@ -1,0 +1,23 @@
+namespace DalraVo.TransportLayer
+{
+    public enum InstagramShareType
+    {
+        CHOOSER,
+        FEED,
+        STORY
+    }
+
+    public enum TwitterShareType
+    {
+        CHOOSER,
+        TWEET,
+        DM
+    }
+
+    public enum FacebookShareType
+    {
+        CHOOSER,
+        POST,
+        STORY
+    }
+}

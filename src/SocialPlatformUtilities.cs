@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public static class SocialPlatformUtilities
+{
+    public static void ShowLeaderboard()
+    {
+        Social.ShowLeaderboardUI();
+    }
+}
