@@ -3,32 +3,45 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using DalraVo.GDPRService;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
-// Plays the player's part: one step per call, as a finger and the phone would.
 public static class Player
 {
     static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
     static readonly FieldInfo OpenedScreen = typeof(UIScreenController).GetField("openedScreen", BindingFlags.Instance | BindingFlags.NonPublic);
-    static readonly HashSet<GameObject> shownPanels = new HashSet<GameObject>();
+    static readonly FieldInfo[] DialogFields = typeof(GDPRService).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => typeof(BaseDialog).IsAssignableFrom(f.FieldType)).ToArray();
+    static readonly Dictionary<GameObject, string> shownPanels = new Dictionary<GameObject, string>();
+    static UIScreenController lastController;
     static UIScreenType? lastType;
     static GameObject lastScreen;
     static PointerEventData finger;
+    static bool paused;
+    static AnalogField fingerField;
     static Vector2 fingerStart = new Vector2(540f, 400f);
 
     public static int Errors { get; private set; }
 
+    // Forgets what was seen and touched, for a new scene.
     public static void Reset()
     {
+        Forget();
+        paused = false;
+        Errors = 0;
+    }
+
+    static void Forget()
+    {
+        lastController = null;
         lastType = null;
         lastScreen = null;
         shownPanels.Clear();
         finger = null;
-        Errors = 0;
+        fingerField = null;
     }
 
     // Runs one step ("tap:PlayButton", "wait:2", ...); false when it could not be done.
@@ -48,8 +61,8 @@ public static class Player
                 case "steer": done = arg == "off" ? SteerOff() : Steer(arg); break;
                 case "boost": done = Boost(arg); break;
                 case "wait": done = Wait(float.Parse(arg, Inv)); break;
-                case "pause": Host.Pause(true); done = true; break;
-                case "resume": Host.Pause(false); done = true; break;
+                case "pause": done = Pause(true); break;
+                case "resume": done = Pause(false); break;
                 default: done = Fail("unknown step: " + step); break;
             }
         }
@@ -61,39 +74,45 @@ public static class Player
         return done;
     }
 
-    // Runs frames for that much game time, printing each screen change.
+    // The app goes to the background (no frames run until it comes back) or returns.
+    static bool Pause(bool pause)
+    {
+        if (paused == pause)
+        {
+            return Fail(pause ? "already paused" : "not paused");
+        }
+        paused = pause;
+        Host.Pause(pause);
+        return true;
+    }
+
+    // Runs frames for that much game time, printing each screen change; none while the app is paused.
     public static bool Wait(float seconds)
     {
+        if (paused)
+        {
+            Console.WriteLine("[Play] the app is paused: no frames run");
+            return true;
+        }
         int frames = Mathf.Max(1, Mathf.RoundToInt(seconds / Host.FrameStep));
         for (int i = 0; i < frames; i++)
         {
             Host.Frame();
             WatchScreen();
-            if (Environment.GetEnvironmentVariable("PLAY_TRACE") != null && Time.frameCount % 30 == 0 && GameManager.Instance.PlayerUnit.IsAlive)
-            {
-                Unit u = GameManager.Instance.PlayerUnit;
-                var cs = Object.FindObjectsOfType<Collectible>();
-                Console.WriteLine("[Trace] collectibles {0} alive {1} inArea {2} near {3}", cs.Length, cs.Count(c => c.IsAlive), cs.Count(c => Mathf.Abs(c.Position.x) < 30 && Mathf.Abs(c.Position.y) < 30), cs.Count(c => (c.Position - u.Position).magnitude < 3));
-                Console.WriteLine("[Trace] t={0:F1} pos={1} dir={2} mass={3} lvl={4} boost={5} {6:F2}", Time.time, u.Position, u.MoveDirection, u.Mass, u.Level, u.BoostEnabled, u.BoostTime);
-            }
         }
         return true;
     }
 
     public static void WatchScreen()
     {
-        WatchPanels();
         UIScreenController ui = UIScreenController.Instance;
-        if (ui == null)
+        if (!ReferenceEquals(ui, lastController))
         {
-            return;
+            Forget();
+            lastController = ui;
         }
-        var opened = (GameObject)OpenedScreen.GetValue(ui);
-        if (opened == null && lastType == null)
-        {
-            return;
-        }
-        if (lastType != ui.CurrentScreenType || !ReferenceEquals(lastScreen, opened))
+        var opened = ui == null ? null : (GameObject)OpenedScreen.GetValue(ui);
+        if ((opened != null || lastType != null) && (lastType != ui.CurrentScreenType || !ReferenceEquals(lastScreen, opened)))
         {
             lastType = ui.CurrentScreenType;
             lastScreen = opened;
@@ -103,23 +122,36 @@ public static class Player
                 Console.WriteLine("[Die] " + GameManager.Instance.DieMessageLabel.text.Replace("\n", " "));
             }
         }
+        WatchPanels();
     }
 
-    // Prints each GDPR dialog and the rate popup as it comes up.
+    // Prints each GDPR dialog and the rate popup as it comes up (or comes up with a new title).
     static void WatchPanels()
     {
-        var shown = new HashSet<GameObject>(Object.FindObjectsOfType<DalraVo.GDPRService.BaseDialog>().Select(d => d.gameObject));
+        var shown = new Dictionary<GameObject, string>();
+        GDPRService gdpr = GDPRService.GetInstance();
+        var dialogs = gdpr == null ? new BaseDialog[0] : DialogFields.Select(f => f.GetValue(gdpr) as BaseDialog).Where(d => d != null && d.gameObject.activeInHierarchy);
+        foreach (BaseDialog dialog in dialogs)
+        {
+            TextMeshProUGUI title = dialog.GetComponentsInChildren<TextMeshProUGUI>().FirstOrDefault(t => t.gameObject.name == dialog.name + "Title");
+            shown[dialog.gameObject] = title != null ? title.text : "";
+        }
         if (RatePopup.instance != null && RatePopup.instance.popup.activeInHierarchy)
         {
-            shown.Add(RatePopup.instance.popup);
+            shown[RatePopup.instance.popup] = "";
         }
-        foreach (GameObject panel in shown.Where(p => !shownPanels.Contains(p)))
+        foreach (KeyValuePair<GameObject, string> panel in shown)
         {
-            TextMeshProUGUI title = panel.GetComponentsInChildren<TextMeshProUGUI>().FirstOrDefault(t => t.gameObject.name == panel.name + "Title");
-            Console.WriteLine("[Panel] " + panel.name + (title != null ? ": " + title.text : ""));
+            if (!shownPanels.TryGetValue(panel.Key, out string before) || before != panel.Value)
+            {
+                Console.WriteLine("[Panel] " + panel.Key.name + (panel.Value != "" ? ": " + panel.Value : ""));
+            }
         }
         shownPanels.Clear();
-        shownPanels.UnionWith(shown);
+        foreach (KeyValuePair<GameObject, string> panel in shown)
+        {
+            shownPanels[panel.Key] = panel.Value;
+        }
     }
 
     public static bool Tap(string name)
@@ -187,8 +219,9 @@ public static class Player
         {
             return Fail("no active analog field");
         }
-        if (finger == null)
+        if (finger == null || fingerField != field || !field.analogController.analogData.isActive)
         {
+            fingerField = field;
             finger = new PointerEventData(null) { position = fingerStart, pressPosition = fingerStart };
             Input.SetMouse(true, fingerStart);
             field.OnPointerEnter(finger);

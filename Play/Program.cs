@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// The start: builds the scene, lets it settle for a second, then plays the steps given as arguments.
 public static class Program
 {
     public static int Main(string[] args)

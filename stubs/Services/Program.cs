@@ -50,7 +50,7 @@ public record CrossAction(string type, string req_id, string campaign_id, string
 
 public static class Store
 {
-    public const string GdprApiKey = "gdpr-test-key";
+    public static string GdprApiKey = "gdpr-test-key";
     public const string CrossApiKey = "0123456789abcdef0123456789abcdef";
     public const string CrossApiSecret = "fedcba9876543210fedcba9876543210";
     public static bool GdprCompliant = true;

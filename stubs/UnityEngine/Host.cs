@@ -93,6 +93,7 @@ namespace UnityEngine
             s_DelayedDestroys.Clear();
             Coroutines.Clear();
             Time.Reset();
+            Physics2D.s_SyncedFrame = -1;
             Random.InitState(Random.DefaultSeed);
             Camera.ResetMain();
             Input.Reset();

@@ -26,31 +26,56 @@ namespace UnityEngine
             });
         }
 
-        static Collider2D[] Overlap(int layerMask, float minDepth, float maxDepth, System.Func<Vector2, float, bool> touches)
+        struct Circle
         {
-            var found = new List<Collider2D>();
+            public CircleCollider2D collider;
+            public Vector3 position;
+            public float radius;
+        }
+
+        static readonly List<Circle> s_Circles = new List<Circle>();
+        internal static int s_SyncedFrame = -1;
+
+        // As Unity's physics world, the colliders' places are synced once a frame, not at each query.
+        static void Sync()
+        {
+            if (s_SyncedFrame == Time.frameCount)
+            {
+                return;
+            }
+            s_SyncedFrame = Time.frameCount;
+            s_Circles.Clear();
             foreach (GameObject go in Host.Objects)
             {
-                if ((layerMask & (1 << go.layer)) == 0 || !go.activeInHierarchy)
+                if (!go.activeInHierarchy)
                 {
                     continue;
                 }
                 foreach (Component c in go.m_Components)
                 {
-                    if (c is CircleCollider2D circle && circle.enabled)
+                    if (c is CircleCollider2D circle)
                     {
-                        Vector3 position = circle.transform.position;
-                        if (position.z < minDepth || position.z > maxDepth)
-                        {
-                            continue;
-                        }
                         Vector3 scale = circle.transform.lossyScale;
-                        float r = circle.radius * Mathf.Max(Mathf.Abs(scale.x), Mathf.Abs(scale.y));
-                        if (touches(position, r))
-                        {
-                            found.Add(circle);
-                        }
+                        s_Circles.Add(new Circle { collider = circle, position = circle.transform.position, radius = circle.radius * Mathf.Max(Mathf.Abs(scale.x), Mathf.Abs(scale.y)) });
                     }
+                }
+            }
+        }
+
+        static Collider2D[] Overlap(int layerMask, float minDepth, float maxDepth, System.Func<Vector2, float, bool> touches)
+        {
+            Sync();
+            var found = new List<Collider2D>();
+            foreach (Circle circle in s_Circles)
+            {
+                GameObject go = circle.collider.gameObject;
+                if ((layerMask & (1 << go.layer)) == 0 || circle.collider.m_Destroyed || !circle.collider.enabled || !go.activeSelf || circle.position.z < minDepth || circle.position.z > maxDepth)
+                {
+                    continue;
+                }
+                if (touches(circle.position, circle.radius))
+                {
+                    found.Add(circle.collider);
                 }
             }
             return found.ToArray();
@@ -59,6 +84,7 @@ namespace UnityEngine
         // One fixed step: every simulated, awake body on an active object moves by its velocity.
         internal static void Step(float dt)
         {
+            s_SyncedFrame = -1;
             foreach (GameObject go in Host.Objects.ToArray())
             {
                 if (!go.activeInHierarchy)
