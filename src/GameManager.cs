@@ -302,8 +302,8 @@ public class GameManager : MonoBehaviour
 
         if (!revive && level >= 4 && AdUtilities.HasRewardedVideo())
         {
-            gameLenght = ScoreManager.LastSurviveTime;
             UIScreenController.Instance.OpenRevive();
+            gameLenght = ScoreManager.LastSurviveTime;
         }
         else
         {

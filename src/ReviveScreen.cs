@@ -46,7 +46,8 @@ public class ReviveScreen : UIScreen
             DataManager.TotalReviveCount++;
 
             int level = ScoreManager.LastLevel;
-            float percentage = (ScoreManager.LastMass - GameManager.Instance.GetMass(level, 0)) * 100f / (level * Values.Instance.LevelPoint);
+            // Half a point over, as GetMass rounds the level's share down.
+            float percentage = (ScoreManager.LastMass - GameManager.Instance.GetMass(level, 0) + 0.5f) * 100f / (level * Values.Instance.LevelPoint);
 
             GameManager.Instance.StartGame(level, Mathf.Clamp(percentage, 0f, 100f), ScoreManager.LastScore, ScoreManager.LastKill, true);
         }

@@ -129,7 +129,6 @@ public class GdprTests
     {
         NewPlayer();
         TestGame.Steps("tap:DialogPositive", "tap:DialogPositive", "wait:0.5");
-        int sent = Store.Consents.Count;
 
         NewPlayer(SavedPrefs());
         TestGame.Steps("wait:1");

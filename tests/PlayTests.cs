@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -15,6 +16,8 @@ public class PlayTests
         Environment.SetEnvironmentVariable("STUBS_PLAYERPREFS", prefs);
         Environment.SetEnvironmentVariable("STUBS_WEB_BASE", TestGame.ServicesBase);
         Environment.SetEnvironmentVariable("STUBS_REMOTE_SETTINGS", null);
+        // A fresh process: the game's static events start empty, as TestGame's scenes do.
+        TestGame.ClearStaticEvents();
         Host.Reset();
         Player.Reset();
         var output = new StringWriter();
@@ -41,7 +44,7 @@ public class PlayTests
     {
         string prefs = Path.GetTempFileName();
         var (first, code) = Run(prefs, "tap:DialogPositive", "tap:DialogPositive", "tap:FirstPlayButton", "tap:ContinueButton",
-            "tap:CloseOfferButton", "steer:1,0", "wait:20", "tap:CongratsCloseButton", "type:NameInput=Ada", "tap:PlayButton", "wait:1");
+            "tap:CloseOfferButton", "steer:1,0", "wait:20", "tap:CongratsCloseButton", "wait:5", "type:NameInput=Ada", "tap:PlayButton", "wait:1");
         Assert.True(code == 0, first);
         string[] screens = first.Split('\n').Where(l => l.StartsWith("[Screen]")).Select(l => l.Trim().Substring(9)).ToArray();
         Assert.Equal(new[] { "First", "Tutorial", "StartOffer", "Game", "Dead", "Congrats", "Menu" }, screens.Take(7));
@@ -51,7 +54,7 @@ public class PlayTests
         Assert.True(bestScore > 0);
 
         var (second, code2) = Run(prefs, "wait:1");
-        Assert.True(code2 == 0, second);
+        Assert.True(code2 == 0 && !(first + second).Contains("[Exception]"), second);
         Assert.StartsWith("[Screen] Menu", second.Split('\n').First(l => l.StartsWith("[Screen]")));
         Assert.DoesNotContain("[Panel] Dialog", second);
         Assert.Contains(best, second);

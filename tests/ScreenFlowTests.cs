@@ -118,8 +118,10 @@ public class ScreenFlowTests
         Assert.Equal((5, mass, point, kills), (Me.Level, Me.Mass, Me.Point, Me.KillCount));
         Assert.Equal(1, DataManager.TotalReviveCount);
 
-        // A revived round ends without a second offer.
+        // A revived round ends without a second offer, and its time counts the time before the revive.
+        TestGame.Steps("wait:0.5");
         Me.Die();
+        Assert.InRange(ScoreManager.LastSurviveTime, 0.95f, 1.1f);
         Assert.Equal(UIScreenType.Dead, TestGame.Screen);
         Assert.True(TestGame.WaitFor(() => TestGame.Screen == UIScreenType.Menu, 4));
     }

@@ -84,7 +84,7 @@ public static class TestGame
     }
 
     // The game's static events outlive a scene in one process, as statics do in a Unity player; a test starts clean.
-    static void ClearStaticEvents()
+    public static void ClearStaticEvents()
     {
         foreach (Type type in typeof(GameManager).Assembly.GetTypes())
         {

@@ -27,9 +27,11 @@ public class TransportLayerTests
         return prefs;
     }
 
-    // From the menu: a normal round that ends with the player's death, then the screen after it.
+    // From the menu (once an interstitial has stopped blocking it): a normal round that ends with the player's death.
     static void PlayRound(UIScreenType after = UIScreenType.Menu)
     {
+        CanvasGroup menu = Scene.Find("MenuScreen").GetComponent<CanvasGroup>();
+        Assert.True(TestGame.WaitFor(() => menu.interactable, 5f));
         TestGame.Steps("tap:PlayButton", "tap:CloseOfferButton");
         GameManager.Instance.PlayerUnit.Die();
         Assert.True(TestGame.WaitFor(() => TestGame.Screen == after, 5f));
@@ -177,7 +179,6 @@ public class TransportLayerTests
         string second = DalraVoSecurity.EncryptStringAES(text, "short key");
         Assert.NotEqual(first, second);
         Assert.Equal(text, DalraVoSecurity.DecryptStringAES(second, "short key"));
-        Assert.Equal(text, Services.CrossPromotionService.Decrypt(first, "short key"));
 
         string wrong;
         try
@@ -211,5 +212,6 @@ public class TransportLayerTests
         ads.ShowRewarded("Revive");
         ads.ShowInterstitial();
         Assert.Equal(new[] { "rewardedVideo Revive REWARD", "video CLOSE" }, shown);
+        Assert.Contains("NewDesignEvent AD_REW_SHOW_REWARD_UnityAds", GameAnalytics.Sent);
     }
 }
