@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text.Json.Nodes;
 using DalraVo.GDPRService;
 using DalraVo.TransportLayer;
 using Services;
@@ -18,10 +17,10 @@ public class GdprTests
     bool? consent;
 
     // A new player's scene; OnConsentChanged is recorded.
-    void NewPlayer(Dictionary<string, object> prefs = null, bool servicesUp = true)
+    void NewPlayer(Dictionary<string, object> prefs = null, bool servicesUp = true, bool keepPrefs = false)
     {
         Store.Consents.TryRemove(AdId, out _);
-        TestGame.NewScene(prefs, servicesUp, gdprDone: false);
+        TestGame.NewScene(prefs, servicesUp, gdprDone: false, keepPrefs: keepPrefs);
         GDPRService.OnConsentChanged += given => consent = given;
     }
 
@@ -33,17 +32,6 @@ public class GdprTests
     static string Text(string name)
     {
         return Scene.Find(name).GetComponent<TextMeshProUGUI>().text;
-    }
-
-    // The prefs the last scene left in its file, for the next scene of the same player.
-    static Dictionary<string, object> SavedPrefs()
-    {
-        JsonObject root = JsonNode.Parse(File.ReadAllText(Environment.GetEnvironmentVariable("STUBS_PLAYERPREFS"))).AsObject();
-        var prefs = new Dictionary<string, object>();
-        foreach (var p in root["int"].AsObject()) prefs[p.Key] = (int)p.Value;
-        foreach (var p in root["float"].AsObject()) prefs[p.Key] = (float)p.Value;
-        foreach (var p in root["string"].AsObject()) prefs[p.Key] = (string)p.Value;
-        return prefs;
     }
 
     [Fact]
@@ -130,7 +118,7 @@ public class GdprTests
         NewPlayer();
         TestGame.Steps("tap:DialogPositive", "tap:DialogPositive", "wait:0.5");
 
-        NewPlayer(SavedPrefs());
+        NewPlayer(keepPrefs: true);
         TestGame.Steps("wait:1");
         Assert.False(Shown("Dialog"));
         Assert.True(consent);
@@ -155,7 +143,7 @@ public class GdprTests
             Store.PrivacyText = "Privacy Policy v2: we also keep your scores.";
             TestGame.NewScene(prefs);
             Assert.Equal(-1, PlayerPrefs.GetInt("GDPR_PRIVACY_CONSENT"));
-            TestGame.NewScene(SavedPrefs());
+            TestGame.NewScene(gdprDone: false, keepPrefs: true);
             Assert.Equal("Privacy Policy", Text("DialogTitle"));
             Assert.Equal(Store.PrivacyText, Text("DialogContent"));
         }

@@ -45,8 +45,9 @@ public class RoundTests
         List<Unit> ais = Game.Units.Skip(1).ToList();
         List<Vector2> before = ais.Select(a => a.Position).ToList();
         TestGame.Steps("wait:1");
-        Assert.True(prey.MoveDirection.x > 0.5f, "prey flees");
-        Assert.True(hunter.MoveDirection.x > 0.3f, "hunter turns to the prey");
+        Assert.True(hunter.IsAlive && prey.IsAlive && Vector2.Distance(hunter.Position, prey.Position) < 6f, "still in play");
+        Assert.True(prey.MoveDirection.x > 0.5f, "the prey flees");
+        Assert.True(hunter.MoveDirection.x > 0.5f, "the hunter follows");
         Assert.All(ais.Where(a => a.IsAlive), a => Assert.NotEqual(before[ais.IndexOf(a)], a.Position));
         Assert.Contains(ais, a => a.BoostTime < Unit.MaxBoostTime);
     }
@@ -134,7 +135,7 @@ public class RoundTests
         Round();
         Me.SetPosition(new Vector2(Half + 5, 0));
         TestGame.Steps("steer:1,0", "wait:1");
-        Assert.True(Game.PlayerUnit.IsAlive && GameScreen.Instance.CountDownArea.activeSelf);
+        Assert.True(Me.IsAlive && GameScreen.Instance.CountDownArea.activeSelf);
         Assert.Equal((PlayerUnit.OutsideAreaTime - 1f).ToString("F1") + " sec.", GameScreen.Instance.countDownText.text);
         Assert.False(TestGame.WaitFor(() => !Me.IsAlive, PlayerUnit.OutsideAreaTime - 1.2f));
         Assert.True(TestGame.WaitFor(() => TestGame.Screen == UIScreenType.Dead, 0.5f));
@@ -163,11 +164,7 @@ public class RoundTests
         Assert.True(TestGame.WaitFor(() => Me.KillCount == 1, 0.1f));
         int score = Me.Point;
         Me.Die();
-        // A new scene on the same PlayerPrefs file (TestGame.NewScene always takes a fresh one).
-        Host.Reset();
-        Player.Reset();
-        Scene.Build();
-        TestGame.Steps("wait:1");
+        TestGame.NewScene(keepPrefs: true);
         Assert.Equal(UIScreenType.Menu, TestGame.Screen);
         Assert.Equal(score.ToString(), Text("BestScoreText"));
         Assert.Equal("1", Text("BestKillText"));
@@ -199,7 +196,7 @@ public class RoundTests
         Put(a, at, Vector2.right, 150, 3);
         Put(b, at + Vector2.right * 0.5f, Vector2.right, 100, 4);
         TestGame.Steps("wait:0.02");
-        Assert.False(b.IsAlive);
+        Assert.True(a.IsAlive && !b.IsAlive);
         Assert.Equal((250, 7, 1), (a.Mass, a.Point, a.KillCount));
     }
 

@@ -42,12 +42,17 @@ public static class TestGame
 
     // A new scene. prefs are written before it loads (keys with int, float or string values);
     // servicesUp false points the game at a closed port; a player who has accepted the GDPR texts is the default.
-    public static void NewScene(Dictionary<string, object> prefs = null, bool servicesUp = true, bool gdprDone = true, string remoteSettings = null, int seed = 1)
+    // keepPrefs: the same PlayerPrefs file as the scene before, as a second run of the app finds it.
+    public static void NewScene(Dictionary<string, object> prefs = null, bool servicesUp = true, bool gdprDone = true, string remoteSettings = null, int seed = 1, bool keepPrefs = false)
     {
         Environment.SetEnvironmentVariable("STUBS_WEB_BASE", servicesUp ? ServicesBase : "http://127.0.0.1:" + FreePort());
-        Environment.SetEnvironmentVariable("STUBS_PLAYERPREFS", Path.GetTempFileName());
+        if (!keepPrefs)
+        {
+            Environment.SetEnvironmentVariable("STUBS_PLAYERPREFS", Path.GetTempFileName());
+        }
         Environment.SetEnvironmentVariable("STUBS_REMOTE_SETTINGS", remoteSettings);
         ClearStaticEvents();
+        AdUtilities.LastAdShowTime = 0;
         Host.Reset();
         if (gdprDone)
         {

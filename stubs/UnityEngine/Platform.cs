@@ -299,6 +299,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             s_Values = null;
+            Updated = null;
         }
     }
 
