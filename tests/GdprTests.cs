@@ -66,11 +66,11 @@ public class GdprTests
     [Fact]
     public void SettingsRequestDeleteAndChangeConsentReachTheService()
     {
-        NewPlayer();
+        NewPlayer(TestGame.Returning());
         TestGame.Steps("tap:DialogPositive", "tap:DialogPositive", "wait:0.5");
         int data = Store.DataRequests.Count, deletes = Store.DeleteRequests.Count;
 
-        GDPRService.GetInstance().ShowSettings();
+        TestGame.Steps("tap:SettingsButton");
         Assert.True(TestGame.WaitFor(() => Shown("SettingsDialog"), 2));
         TestGame.Steps("tap:SettingsDialogPositive", "type:FormDialogInput=ada@example.com", "tap:FormDialogPositive", "wait:0.5");
         Assert.Equal(data + 1, Store.DataRequests.Count);
