@@ -139,6 +139,17 @@ public class TransportLayerTests
         Assert.Same(data, received.payload.additionalData);
         Assert.Equal(("play", CGOSNotificationAction.ActionType.ActionTaken), (opened.action.actionID, opened.action.type));
         Assert.Equal("n1", opened.notification.payload.notificationID);
+
+        // The next launch (statics start over, and no best time opens the first screen) has notifications without the menu.
+        typeof(Production.NotificationManager).GetField("isInitialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+        OneSignal.Sent.Clear();
+        TestGame.NewScene(new Dictionary<string, object> { { "BestSurviveTime", 0f } }, keepPrefs: true);
+        Assert.Equal(UIScreenType.First, TestGame.Screen);
+        Assert.Single(OneSignal.Sent, s => s.StartsWith("StartInit "));
+        received = null;
+        TransportLayer.NotificationManager.OnNotificationReceived += n => received = n;
+        OneSignal.DeliverNotification(notification);
+        Assert.Equal("n1", received.payload.notificationID);
     }
 
     [Fact]

@@ -89,6 +89,12 @@ namespace DalraVo.TransportLayer
             AnalyticManager.Initialize();
             AppTrackingManager.Initialize(appTrackingManagerConfig);
 
+            // The first launch leaves this to the menu; every later launch starts notifications here.
+            if (DataManager.NotificationInitializedFirstTime)
+            {
+                InitializeNotificationManager();
+            }
+
             // Static handlers: a later scene's TransportLayer does not add a second listener.
             GDPRService.GDPRService.OnConsentChanged -= HandleConsentChanged;
             GDPRService.GDPRService.OnConsentChanged += HandleConsentChanged;
