@@ -109,7 +109,8 @@ public class TransportLayerTests
     public void MenuInitializesNotificationsOnceAndTheirEventsComeOutConverted()
     {
         // OneSignal is set up once per process; this scene's menu gets to do it.
-        typeof(Production.NotificationManager).GetField("isInitialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+        FieldInfo initialized = typeof(Production.NotificationManager).GetField("isInitialized", BindingFlags.Static | BindingFlags.NonPublic);
+        initialized.SetValue(null, false);
         OneSignal.Sent.Clear();
         TestGame.NewScene(TestGame.Returning());
         TestGame.Steps("tap:SkinsButton", "tap:SkinsBackButton");
@@ -141,7 +142,7 @@ public class TransportLayerTests
         Assert.Equal("n1", opened.notification.payload.notificationID);
 
         // The next launch (statics start over, and no best time opens the first screen) has notifications without the menu.
-        typeof(Production.NotificationManager).GetField("isInitialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+        initialized.SetValue(null, false);
         OneSignal.Sent.Clear();
         TestGame.NewScene(new Dictionary<string, object> { { "BestSurviveTime", 0f } }, keepPrefs: true);
         Assert.Equal(UIScreenType.First, TestGame.Screen);
