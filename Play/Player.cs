@@ -222,7 +222,7 @@ public static class Player
         if (finger == null || fingerField != field || !field.analogController.analogData.isActive)
         {
             fingerField = field;
-            finger = new PointerEventData(null) { position = fingerStart, pressPosition = fingerStart };
+            finger = new PointerEventData(null) { position = fingerStart, pressPosition = fingerStart, eligibleForClick = true };
             Input.SetMouse(true, fingerStart);
             field.OnPointerEnter(finger);
         }

@@ -55,6 +55,7 @@ public class AIPerception : MonoBehaviour
 		bool isTest = false;
 		if (!isTest)
 		{
+			nextTarget = null;
 			for (int i = 0; i < enemies.Count; i++)
 			{
 				if (enemies[i].Index == aiUnit.Index)

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-public class AnalogController : MonoBehaviour, IPointerEnterHandler, IDragHandler, IPointerUpHandler, IEndDragHandler
+public class AnalogController : MonoBehaviour, IPointerEnterHandler, IPointerDownHandler, IDragHandler, IPointerUpHandler, IEndDragHandler
 {
     private const float DeadZone = 10f;
 
@@ -10,7 +10,16 @@ public class AnalogController : MonoBehaviour, IPointerEnterHandler, IDragHandle
 
     private Vector2 m_Center;
 
+    // A touch that lands on the stick starts it; a hovering mouse or a drag that comes in from elsewhere does not.
     public void OnPointerEnter(PointerEventData eventData)
+    {
+        if (eventData.eligibleForClick && !eventData.dragging)
+        {
+            OnPointerDown(eventData);
+        }
+    }
+
+    public void OnPointerDown(PointerEventData eventData)
     {
         analogData.isActive = true;
         m_Center = eventData.position;

@@ -139,6 +139,7 @@ public class CaptureScreenshot : MonoBehaviour
         Texture2D result = new Texture2D(width, height, TextureFormat.ARGB32, true);
         result.Resize(width, height);
         result.ReadPixels(texR, 0, 0, true);
+        result.Apply(true);
         return result;
     }
 

@@ -94,6 +94,7 @@ public class CircularMesh : MonoBehaviour {
 		}
 		set {
 			subdivisions = value;
+			steps = (int) Mathf.Pow(baseDivision, subdivisions);
 		}
 	}
 
@@ -242,7 +243,7 @@ public class CircularMesh : MonoBehaviour {
 			int n = Mathf.FloorToInt(angle / 360f * steps);
 
 			for (int i = 0; i < steps; i++) {
-				if (n > 0 && n >= i) {
+				if (n > 0 && n > i) {
 					colors.Add(outerColor);
 					colors.Add(innerColor);
 					colors.Add(outerColor);

@@ -385,7 +385,7 @@ public class GameManager : MonoBehaviour
 
                 if (ScoreBoard.FirstPlayerIndex == m_PlayerUnit.Index && ScoreBoard.FirstPlayerDuration >= 30f)
                 {
-                    val = GetMass(Random.Range(m_PlayerUnit.Level - 2, m_PlayerUnit.Level + 2), Random.Range(30, 60));
+                    val = GetMass(Random.Range(Mathf.Max(1, m_PlayerUnit.Level - 2), m_PlayerUnit.Level + 2), Random.Range(30, 60));
                 }
                 else
                 {

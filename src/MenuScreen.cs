@@ -45,6 +45,11 @@ public class MenuScreen : UIScreen
         intCurrentSessionIndex = -1;
     }
 
+    private void OnDestroy()
+    {
+        SessionCounter.OnSessionCountChanged -= HandleSessionChange;
+    }
+
     void Start()
     {
         playButton.onClick.AddListener(Handle_PlayButtonClick);
@@ -143,7 +148,7 @@ public class MenuScreen : UIScreen
         {
             intCurrentSessionIndex = 0;
             intWaitSessionInterval = 1;
-            return true;
+            return DalraVo.TransportLayer.TransportLayer.AdManager.IsInterstitialReady(AdUtilities.InterstitalAdUnitId);
         }
 
         intWaitSessionInterval--;

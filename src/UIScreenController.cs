@@ -89,7 +89,7 @@ public class UIScreenController : MonoBehaviour
 
     public void OpenDead()
     {
-        ChangeCanvas(UIScreenType.Dead, null);
+        ChangeCanvas(UIScreenType.Dead, deadScreen);
     }
 
     public void OpenRevive()

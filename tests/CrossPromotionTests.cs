@@ -63,16 +63,19 @@ public class CrossPromotionTests
     [Fact]
     public void NoFillOrARefusedKeyLeavesNoAd()
     {
+        int failed = 0;
         TestGame.NewScene(TestGame.Returning());
         Assert.True(Store.Campaigns.TryRemove("c1", out Campaign campaign));
         try
         {
             CrossPromotionManager manager = Manager();
+            manager.OnCrossPromotionFailed += () => failed++;
             int requests = Store.AdRequests.Count;
             manager.RequestAd(1);
             Assert.True(TestGame.WaitFor(() => Store.AdRequests.Count > requests, 2f));
             TestGame.Steps("wait:0.5");
             Assert.False(manager.IsAdLoaded());
+            Assert.Equal(1, failed);
         }
         finally
         {
@@ -80,9 +83,23 @@ public class CrossPromotionTests
         }
 
         CrossPromotionManager refused = Manager(key: new string('0', 32));
+        refused.OnCrossPromotionFailed += () => failed++;
         refused.RequestAd(1);
         TestGame.Steps("wait:0.5");
         Assert.False(refused.IsAdLoaded());
+        Assert.Equal(2, failed);
+    }
+
+    [Fact]
+    public void AnIPhoneWithNoAdvertisingIdGetsAnAdAndSaysItsPlatform()
+    {
+        TestGame.NewScene(TestGame.Returning());
+        Application.platform = RuntimePlatform.IPhonePlayer;
+        Application.AdvertisingIdSupported = false;
+        CrossPromotionManager manager = Manager();
+        manager.RequestAd(1);
+        Assert.True(TestGame.WaitFor(manager.IsAdLoaded, 2f));
+        Assert.Contains("\"platform\":\"IPhonePlayer\"", Store.AdRequests.Last());
     }
 
     [Fact]

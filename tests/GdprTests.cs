@@ -70,15 +70,21 @@ public class GdprTests
         TestGame.Steps("tap:DialogPositive", "tap:DialogPositive", "wait:0.5");
         int data = Store.DataRequests.Count, deletes = Store.DeleteRequests.Count;
 
+        int deleteEvents = 0, settingsShown = 0;
+        GDPRService.OnDeleteRequest += () => deleteEvents++;
+        GDPRService.OnAnalyticsEvent += e => settingsShown += e == "UI_Dialog_Settings" ? 1 : 0;
+
         TestGame.Steps("tap:SettingsButton");
         Assert.True(TestGame.WaitFor(() => Shown("SettingsDialog"), 2));
         TestGame.Steps("tap:SettingsDialogPositive", "type:FormDialogInput=ada@example.com", "tap:FormDialogPositive", "wait:0.5");
         Assert.Equal(data + 1, Store.DataRequests.Count);
         Assert.Equal(("ada@example.com", AdId), (Store.DataRequests.Last().email, Store.DataRequests.Last().advertising_id));
+        Assert.Equal(0, deleteEvents);
 
         TestGame.Steps("tap:SettingsDialogNegative", "type:FormDialogInput=ada@example.com", "tap:FormDialogNegative", "wait:0.5");
         Assert.Equal(deletes + 1, Store.DeleteRequests.Count);
         Assert.Equal("ada@example.com", Store.DeleteRequests.Last().email);
+        Assert.Equal(1, deleteEvents);
 
         TestGame.Steps("tap:SettingsDialogNeutral", "tap:ToggleDialogToggle", "tap:ToggleDialogPositive", "wait:0.5");
         Assert.Equal("", Store.Consents[AdId].activities);
@@ -88,6 +94,11 @@ public class GdprTests
         TestGame.Steps("tap:SettingsDialogPositive", "tap:FormDialogPositive", "wait:0.5");
         Assert.True(Shown("SmallDialog"));
         Assert.Equal(data + 1, Store.DataRequests.Count);
+
+        // Opened again, the settings come up once.
+        TestGame.Steps("tap:SmallDialogPositive", "tap:SettingsDialogClose", "tap:SettingsButton", "wait:0.5");
+        Assert.True(Shown("SettingsDialog"));
+        Assert.Equal(2, settingsShown);
     }
 
     [Fact]
@@ -123,6 +134,10 @@ public class GdprTests
         Assert.False(Shown("Dialog"));
         Assert.True(consent);
         Assert.Equal(UIScreenType.First, TestGame.Screen);
+
+        // A host that does not listen for the compliancy.
+        TestGame.ClearStaticEvents();
+        GDPRService.GetInstance().Initialize();
     }
 
     [Fact]
@@ -143,6 +158,7 @@ public class GdprTests
             Store.PrivacyText = "Privacy Policy v2: we also keep your scores.";
             TestGame.NewScene(prefs);
             Assert.Equal(-1, PlayerPrefs.GetInt("GDPR_PRIVACY_CONSENT"));
+            // Shown at launch, before the device's advertising id has come.
             TestGame.NewScene(gdprDone: false, keepPrefs: true);
             Assert.Equal("Privacy Policy", Text("DialogTitle"));
             Assert.Equal(Store.PrivacyText, Text("DialogContent"));

@@ -114,6 +114,8 @@ public class RoundTests
         TestGame.Steps("boost:on", "wait:2.1");
         Assert.Equal(0f, Me.BoostTime);
         Assert.Equal(Values.Instance.UnitSpeed, Me.Speed);
+        Me.Die();
+        Assert.False(GameScreen.Instance.boostButton.GetComponent<BoostButton>().IsTouching, "the hidden button holds no touch");
     }
 
     [Fact]

@@ -93,6 +93,7 @@ public class ScreenFlowTests
 
         Me.Die();
         Assert.Equal(UIScreenType.Dead, TestGame.Screen);
+        Assert.NotNull(Scene.Find("DeadScreen"));
         Assert.StartsWith("You killed yourself!", GameManager.Instance.DieMessageLabel.text);
         Assert.True(TestGame.WaitFor(() => TestGame.Screen == UIScreenType.Congrats, 4));
         Assert.True(SkinCollection.Instance.IsUnlocked(1));

@@ -85,6 +85,8 @@ public class TransportLayerTests
         TestGame.Steps("tap:DialogPositive", "wait:0.1", "tap:DialogPositive", "wait:0.1");
         Assert.Equal(1, PlayerPrefs.GetInt("GDPR_PRIVACY_CONSENT"));
         Assert.Equal(3, Reached("consent_given"));
+        TransportLayer.AnalyticManager.SendEvent("round", new Dictionary<string, object> { { "kills", 3 }, { "time", 1.5 } }, 2f);
+        Assert.Contains("LogEvent round kills=3 time=1.5 Value=2", FirebaseAnalytics.Sent);
 
         GDPRService.GetInstance().ShowSettings();
         TestGame.Steps("wait:0.1", "tap:SettingsDialogNeutral", "tap:ToggleDialogToggle", "tap:ToggleDialogPositive", "wait:0.1");
@@ -202,6 +204,26 @@ public class TransportLayerTests
             wrong = null;
         }
         Assert.NotEqual(text, wrong);
+    }
+
+    [Fact]
+    public void MoPubAdsAreRequestedAgainAfterARestart()
+    {
+        TestGame.NewScene(TestGame.Returning());
+        var ads = new DalraVo.TransportLayer.Development.MoPubAdManager();
+        ads.Initialize(TransportLayer.Instance, "i1");
+        ads.SetStatus(true);
+        ads.SetupInterstitial(new[] { "i1" });
+        ads.SetupRewardedVideo(new[] { "r1" });
+        ads.SetInterstitialParameters(new[] { 1 });
+        ads.SetRewardedVideoParameters(new[] { 1 });
+        ads.RequestInterstitialAd("i1");
+        ads.RequestRewardedVideo("r1");
+
+        ads.Restart();
+        ads.RequestInterstitialAd("i1");
+        ads.RequestRewardedVideo("r1");
+        Assert.True(TestGame.WaitFor(() => ads.IsInterstitialReady("i1") && ads.HasRewardedVideo("r1"), 10f));
     }
 
     [Fact]

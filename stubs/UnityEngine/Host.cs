@@ -40,6 +40,7 @@ namespace UnityEngine
         public static void Frame()
         {
             Time.BeginFrame(FrameStep);
+            Application.AnswerAdvertisingIdRequests();
             StartNew();
             while (Time.TakeFixedStep())
             {

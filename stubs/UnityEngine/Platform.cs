@@ -31,10 +31,13 @@ namespace UnityEngine
 
         public delegate void AdvertisingIdentifierCallback(string advertisingId, bool trackingEnabled, string errorMsg);
 
-        public static RuntimePlatform platform
-        {
-            get { return RuntimePlatform.Android; }
-        }
+        // The device's part: the platform the game runs on (Android unless a test says otherwise).
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
+
+        // The device's part: false where it has no advertising id (the request is refused and never answered).
+        public static bool AdvertisingIdSupported { get; set; } = true;
+
+        static readonly List<AdvertisingIdentifierCallback> s_AdvertisingIdRequests = new List<AdvertisingIdentifierCallback>();
 
         public static string identifier
         {
@@ -64,14 +67,31 @@ namespace UnityEngine
             LastOpenedURL = url;
         }
 
+        // A device answers later: the callback comes at the start of the next frame.
         public static bool RequestAdvertisingIdentifierAsync(AdvertisingIdentifierCallback delegateMethod)
         {
-            delegateMethod(AdvertisingId, true, "");
-            return true;
+            if (AdvertisingIdSupported)
+            {
+                s_AdvertisingIdRequests.Add(delegateMethod);
+            }
+            return AdvertisingIdSupported;
+        }
+
+        internal static void AnswerAdvertisingIdRequests()
+        {
+            AdvertisingIdentifierCallback[] requests = s_AdvertisingIdRequests.ToArray();
+            s_AdvertisingIdRequests.Clear();
+            foreach (AdvertisingIdentifierCallback request in requests)
+            {
+                request(AdvertisingId, true, "");
+            }
         }
 
         internal static void Reset()
         {
+            platform = RuntimePlatform.Android;
+            AdvertisingIdSupported = true;
+            s_AdvertisingIdRequests.Clear();
             targetFrameRate = -1;
             internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             LastOpenedURL = null;

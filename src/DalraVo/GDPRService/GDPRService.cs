@@ -175,7 +175,10 @@ namespace DalraVo.GDPRService
 
             if (PlayerPrefs.HasKey(COMPLIANT))
             {
-                OnUserCompliancyChanged(IsCompliant());
+                if (OnUserCompliancyChanged != null)
+                {
+                    OnUserCompliancyChanged(IsCompliant());
+                }
 
                 if (PlayerPrefs.GetInt(COMPLIANT, 0) == 1)
                 {
@@ -191,7 +194,10 @@ namespace DalraVo.GDPRService
                     }
                     else
                     {
-                        OnUserCompliancyChanged(IsCompliant());
+                        if (OnUserCompliancyChanged != null)
+                        {
+                            OnUserCompliancyChanged(IsCompliant());
+                        }
                         StartCoroutine(CheckNewVersions(true));
                     }
                 }
@@ -486,7 +492,7 @@ namespace DalraVo.GDPRService
 
         private void ShowConsentDialog()
         {
-            if (advertisingId.Equals("NA"))
+            if ("NA".Equals(advertisingId))
             {
                 OnConsentGiven();
                 if (OnUserBlockChanged != null)
@@ -596,7 +602,6 @@ namespace DalraVo.GDPRService
 
             UnityWebRequest request = new UnityWebRequest(CONSENT_URL + API_KEY, UnityWebRequest.kHttpVerbPOST);
             string platform = Application.platform.ToString();
-            platform = RuntimePlatform.Android.ToString();
             
             if (advertisingId == null)
             {
@@ -661,7 +666,6 @@ namespace DalraVo.GDPRService
             
             UnityWebRequest request = new UnityWebRequest(INFO_URL + API_KEY, UnityWebRequest.kHttpVerbPOST);
             string platform = Application.platform.ToString();
-            platform = RuntimePlatform.Android.ToString();
             
             if (advertisingId == null)
             {
@@ -704,7 +708,6 @@ namespace DalraVo.GDPRService
             
             UnityWebRequest request = new UnityWebRequest(INFO_URL + API_KEY, UnityWebRequest.kHttpVerbDELETE);
             string platform = Application.platform.ToString();
-            platform = RuntimePlatform.Android.ToString();
             
             if (advertisingId == null)
             {
@@ -785,6 +788,8 @@ namespace DalraVo.GDPRService
         
         private void OpenSettings()
         {
+            OnUpdateDone -= OpenSettings;
+            
             if (OnAnalyticsEvent != null)
             {
                 OnAnalyticsEvent(Event_DialogSettings);
@@ -812,7 +817,7 @@ namespace DalraVo.GDPRService
             settingsDialog.SetAutoHide(false);
             settingsDialog.ActivateNegativeButton(true);
 
-            if (advertisingId.Equals("NA") || !IsCompliant())
+            if ("NA".Equals(advertisingId) || !IsCompliant())
             {
                 settingsDialog.ActivateNeutralButton(false);
             }
@@ -838,11 +843,6 @@ namespace DalraVo.GDPRService
             dataRequestDialog.AddOnPositiveListener(() =>
             {
                 StartCoroutine(SendInfoRequest(dataRequestDialog.GetData()));
-
-                if (OnDeleteRequest != null)
-                {
-                    OnDeleteRequest();
-                }
             });
             
             dataRequestDialog.Show();

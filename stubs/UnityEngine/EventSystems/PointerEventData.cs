@@ -38,6 +38,11 @@ namespace UnityEngine.EventSystems
         public GameObject pointerPress { get; set; }
 
         public InputButton button { get; set; }
+
+        // Set while the pointer is pressed and has not begun a drag.
+        public bool eligibleForClick { get; set; }
+
+        public bool dragging { get; set; }
     }
 
     public interface IEventSystemHandler

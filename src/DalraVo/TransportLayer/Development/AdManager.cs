@@ -256,6 +256,7 @@ namespace DalraVo.TransportLayer.Development {
 					container.StopCoroutine(mapping.Value.requestRoutine);
 				}
 
+				mapping.Value.requestRoutine = null;
 				mapping.Value.requestStatus = AdRequestStatus.NONE;
 			}
 		}
@@ -266,6 +267,7 @@ namespace DalraVo.TransportLayer.Development {
 					container.StopCoroutine(mapping.Value.requestRoutine);
 				}
 
+				mapping.Value.requestRoutine = null;
 				mapping.Value.requestStatus = AdRequestStatus.NONE;
 			}
 		}

@@ -72,8 +72,6 @@ namespace DalraVo.TransportLayer.Production
             headers["Content-Type"] = "application/json";
             runtimePlatform = Application.platform.ToString();
 
-            runtimePlatform = RuntimePlatform.Android.ToString();
-
             result = null;
 
             API_KEY = config.API_KEY;
@@ -105,7 +103,10 @@ namespace DalraVo.TransportLayer.Production
 
             clickAction = new CrossPromotionClickAction("CLICK", commonMeta, new CrossPromotionActionData(string.Empty, new CrossPromotionActionStrategy(string.Empty, string.Empty), new CrossPromotionActionCampaign(string.Empty, string.Empty)));
             requestAction = new CrossPromotionRequestAction("REQUEST", commonMeta, new CrossPromotionActionPlacement("CENTER_LEFT"));
-            Application.RequestAdvertisingIdentifierAsync(new Application.AdvertisingIdentifierCallback(HandleAdvertisingIdentifierCallback));
+            if (!Application.RequestAdvertisingIdentifierAsync(new Application.AdvertisingIdentifierCallback(HandleAdvertisingIdentifierCallback)))
+            {
+                HandleAdvertisingIdentifierCallback(null, false, string.Empty);
+            }
         }
 
         void HandleAdvertisingIdentifierCallback(string advertisingID, bool trackingEnabled, string errorMsg)
@@ -221,7 +222,7 @@ namespace DalraVo.TransportLayer.Production
 
                         if (fillResponse != null)
                         {
-                            yield return container.StartCoroutine(
+                            yield return imageLoader = container.StartCoroutine(
                                 DownloadImageOrLoadFromCache(
                                     fillResponse.campaign.image_url,
                                     fillResponse.campaign.id,
@@ -260,6 +261,13 @@ namespace DalraVo.TransportLayer.Production
             else
             {
                 SetResponse(request.responseCode.ToString(), string.IsNullOrEmpty(request.downloadHandler.text) ? request.error : request.downloadHandler.text);
+            }
+
+            request.Dispose();
+
+            if (result == null)
+            {
+                CrossPromotionResult();
             }
         }
 
@@ -315,6 +323,8 @@ namespace DalraVo.TransportLayer.Production
                         Debug.LogFormat("cross - request texture error - {0}", request.error);
                         callback(null);
                     }
+
+                    request.Dispose();
                 }
                 else
                 {
@@ -382,6 +392,8 @@ namespace DalraVo.TransportLayer.Production
                     {
                         SetResponse(request.responseCode.ToString(), string.IsNullOrEmpty(request.downloadHandler.text) ? request.error : request.downloadHandler.text);
                     }
+
+                    request.Dispose();
 
                     Log(string.Format("Ad Url -> <color=cyan>cross-app-url : {0}</color>", url));
 

@@ -47,13 +47,18 @@ namespace DalraVo.TransportLayer.Production
                 {
                     paramArray[i] = new Parameter(parameters.Keys.ElementAt(i), parameters.Values.ElementAt(i).ToString());
                 }
-                else if (parameters.Values.ElementAt(i).GetType() == typeof(float))
+                else if (parameters.Values.ElementAt(i).GetType() == typeof(float) || parameters.Values.ElementAt(i).GetType() == typeof(double))
                 {
-                    paramArray[i] = new Parameter(parameters.Keys.ElementAt(i), (float)parameters.Values.ElementAt(i));
+                    paramArray[i] = new Parameter(parameters.Keys.ElementAt(i), Convert.ToDouble(parameters.Values.ElementAt(i)));
+                }
+                else if (parameters.Values.ElementAt(i).GetType() == typeof(int) || parameters.Values.ElementAt(i).GetType() == typeof(long))
+                {
+                    paramArray[i] = new Parameter(parameters.Keys.ElementAt(i), Convert.ToInt64(parameters.Values.ElementAt(i)));
                 }
                 else
                 {
-                    Debug.LogWarning("Parameter type must be string or float.");
+                    Debug.LogWarning("Parameter type must be string, float, double, int or long.");
+                    return;
                 }
             }
 
