@@ -9,7 +9,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-// Issue 6: the GDPR dialogs in the running scene, against the service stand-in.
+// The GDPR dialogs in the running scene, against the service stand-in.
 public class GdprTests
 {
     const string AdId = "00000000-dead-beef-0000-000000000001";

@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 8: Play's start, run in-process as the README's command runs it.
+// Play's start, run in-process as the README's command runs it.
 public class PlayTests
 {
     // One run of Play on that PlayerPrefs file; what it printed, and its exit code.

@@ -6,7 +6,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-// Issue 3: a round from GameManager.StartGame in the built scene, then the rules it rests on.
+// A round from GameManager.StartGame in the built scene, then the rules it rests on.
 public class RoundTests
 {
     static GameManager Game => GameManager.Instance;

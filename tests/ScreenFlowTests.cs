@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// The screens and their flow (issue 4), through Play's steps in the built scene.
+// The screens and their flow, through Play's steps in the built scene.
 public class ScreenFlowTests
 {
     // The Development AdManager rewards when its next Random.Range(0, 100) is above 10: seed 1 rolls 74, seed 9 rolls 4.
