@@ -47,11 +47,9 @@ public class AIPerception : MonoBehaviour
 			}
 		}
 
-		Vector3 target = Vector3.zero;
 		Vector2 dir = Vector2.zero;
 		bool isSomeone = false;
 		bool isHunt = false;
-		Unit temp = GameManager.Instance.PlayerUnit;
 		bool isTest = false;
 		if (!isTest)
 		{
@@ -135,7 +133,7 @@ public class AIPerception : MonoBehaviour
 					continue;
 				}
 				
-				colsAvg += (float)collectibles[i].Mass * collectibles[i].Position;
+				colsAvg += collectibles[i].Mass * collectibles[i].Position;
 				totalMass += collectibles[i].Mass;
 			}
 			

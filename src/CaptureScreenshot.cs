@@ -47,7 +47,7 @@ public class CaptureScreenshot : MonoBehaviour
             Destroy(gameObject);
         }
 
-        float widthRatio = (float)(Screen.width) / cs.referenceResolution.x;
+        float widthRatio = Screen.width / cs.referenceResolution.x;
 
         paddingX = (int)(paddingX * widthRatio);
         paddingY = (int)(paddingY * widthRatio);
@@ -101,7 +101,7 @@ public class CaptureScreenshot : MonoBehaviour
             for (int j = 0; j < iconPixels[i].Length; j++)
             {
                 screenshotWithLogoTexture.SetPixel(paddingX + i, paddingY + j, Color.Lerp(screenshotWithLogoTexture.GetPixel(paddingX + i, paddingY + j),
-                    iconPixels[i][j], iconPixels[i][j].a / 1));
+                    iconPixels[i][j], iconPixels[i][j].a));
             }
         }
 

@@ -92,7 +92,7 @@ public class FollowingCamera : MonoBehaviour
     /// </summary>
     public void OrthographicBounds()
     {
-        float screenAspect = ((float)Screen.width / (float)Screen.height);
+        float screenAspect = ((float)Screen.width / Screen.height);
         float cameraHeight = cam.orthographicSize * 2;
         camBound = new Bounds(cam.transform.position,
             new Vector3(cameraHeight * screenAspect, cameraHeight, 0));
@@ -116,7 +116,7 @@ public class FollowingCamera : MonoBehaviour
     /// </summary>
     public bool IsInsideOfCamera2D(Vector3 pos, Vector3 camPos)
     {
-        float screenAspect = ((float)Screen.width / (float)Screen.height);
+        float screenAspect = ((float)Screen.width / Screen.height);
         float cameraHeight = cam.orthographicSize * 3;
         Bounds tempBound = new Bounds(camPos, new Vector3(cameraHeight * screenAspect, cameraHeight, 0));
         return !(pos.x > tempBound.max.x ||
@@ -130,7 +130,7 @@ public class FollowingCamera : MonoBehaviour
     /// </summary>
     public void OrthographicBoundsLOD()
     {
-        float screenAspect = ((float)Screen.width / (float)Screen.height);
+        float screenAspect = ((float)Screen.width / Screen.height);
         float cameraHeight = cam.orthographicSize * 2 * Values.Instance.LodDistance;
         lodBound = new Bounds(cam.transform.position, new Vector3(cameraHeight * screenAspect, cameraHeight, 0));
     }
@@ -153,7 +153,7 @@ public class FollowingCamera : MonoBehaviour
     /// </summary>
     public void OrthographicBoundsLOD0()
     {
-        float screenAspect = ((float)Screen.width / (float)Screen.height);
+        float screenAspect = ((float)Screen.width / Screen.height);
         float cameraHeight = cam.orthographicSize * 2;
         lod0Bound = new Bounds(cam.transform.position,
             new Vector3(cameraHeight * screenAspect, cameraHeight, 0));

@@ -167,9 +167,9 @@ public class MenuScreen : UIScreen
     void SendGameAnalytics()
     {
         AnalyticUtility.SendEvent(AnalyticUtility.PlayTime, ScoreManager.LastSurviveTime);
-        AnalyticUtility.SendEvent(AnalyticUtility.LastScore, (float)ScoreManager.LastScore);
-        AnalyticUtility.SendEvent(AnalyticUtility.LastLevel, (float)ScoreManager.LastLevel);
-        AnalyticUtility.SendEvent(AnalyticUtility.LastKill, (float)ScoreManager.LastKill);
+        AnalyticUtility.SendEvent(AnalyticUtility.LastScore, ScoreManager.LastScore);
+        AnalyticUtility.SendEvent(AnalyticUtility.LastLevel, ScoreManager.LastLevel);
+        AnalyticUtility.SendEvent(AnalyticUtility.LastKill, ScoreManager.LastKill);
 
         if (GameManager.Instance.SelectedControllerType == ControllerType.STATIC)
             AnalyticUtility.SendEvent(AnalyticUtility.ControllerTypeStatic);

@@ -103,7 +103,7 @@ namespace DalraVo.TransportLayer.Production
 
             clickAction = new CrossPromotionClickAction("CLICK", commonMeta, new CrossPromotionActionData(string.Empty, new CrossPromotionActionStrategy(string.Empty, string.Empty), new CrossPromotionActionCampaign(string.Empty, string.Empty)));
             requestAction = new CrossPromotionRequestAction("REQUEST", commonMeta, new CrossPromotionActionPlacement("CENTER_LEFT"));
-            if (!Application.RequestAdvertisingIdentifierAsync(new Application.AdvertisingIdentifierCallback(HandleAdvertisingIdentifierCallback)))
+            if (!Application.RequestAdvertisingIdentifierAsync(HandleAdvertisingIdentifierCallback))
             {
                 HandleAdvertisingIdentifierCallback(null, false, string.Empty);
             }
