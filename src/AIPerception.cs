@@ -93,9 +93,9 @@ public class AIPerception : MonoBehaviour
 			if (curTarget != nextTarget)
 			{
 				curTarget = nextTarget;
-				float c = Random.Range(7f, 15f);
-				trackUntil = Time.time + c;
-				waitforBoost = c / 2 + Time.time;
+				float trackTime = Random.Range(7f, 15f);
+				trackUntil = Time.time + trackTime;
+				waitforBoost = trackTime / 2 + Time.time;
 				dir += Steering.Seek(aiUnit.MoveDirection, curTarget.Position, aiUnit.Position, aiUnit.Speed);
 			}
 			else if (Time.time < trackUntil)

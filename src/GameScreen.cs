@@ -36,7 +36,7 @@ public class GameScreen : UIScreen
     private float startTime;
 
     WaitForEndOfFrame wfef = new WaitForEndOfFrame();
-    WaitForSeconds wfbs = new WaitForSeconds(5f);
+    WaitForSeconds wf5s = new WaitForSeconds(5f);
     WaitForSeconds wf1s = new WaitForSeconds(1f);
 
 
@@ -140,12 +140,12 @@ public class GameScreen : UIScreen
     // This moves the TakeScreenshot object slightly to the right to let new players know about it.
     IEnumerator WaitForButtonMove(Vector2 end, float seconds)
     {
-        yield return wfbs;
+        yield return wf5s;
 
 
         yield return StartCoroutine(MoveOverSeconds(startingPos, end, seconds));
 
-        yield return wfbs;
+        yield return wf5s;
 
         yield return StartCoroutine(MoveOverSeconds(end, startingPos, seconds));
 
